@@ -73,8 +73,8 @@ namespace BarcodeReader
         /// </summary>
         public static string GetApplicationPath()
         {
-            string FileName = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-            FileName = FileName + "\\";
+            string FileName = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
+            FileName = FileName + System.IO.Path.DirectorySeparatorChar;
             FileName = FileName.Replace("file:\\", "");
             return FileName;
         }
@@ -105,7 +105,7 @@ namespace BarcodeReader
                     if (StringLine.Contains("Row separator="))
                         RowSeparator = StringLine.Replace("Row separator=", "");
 
-                    StringFile = StringFile.Remove(0, StringFile.IndexOf(Environment.NewLine) + 2);
+                    StringFile = StringFile.Remove(0, StringFile.Contains(Environment.NewLine) ? StringFile.IndexOf(Environment.NewLine) + Environment.NewLine.Length : StringFile.Length);
                 }
             }
         }

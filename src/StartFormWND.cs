@@ -300,7 +300,7 @@ namespace BarcodeReader
 				return;
 			}
 
-			if (e.KeyCode == Keys.D9) // Settings
+			if (e.KeyCode == Keys.D6) // Settings
 			{
 				button3_Click(button3, null);
 				return;
@@ -719,7 +719,7 @@ namespace BarcodeReader
 									Directory.CreateDirectory(BackUpFolder);
 
 								string CurrentFileName = MainFunction.GetApplicationPath() + "Result.txt";
-								string NewFileName = BackUpFolder + "\\Result" + DateTime.Now.ToString("MM_dd_HH-mm-ss") + ".txt";
+								string NewFileName = BackUpFolder + Path.DirectorySeparatorChar + "Result" + DateTime.Now.ToString("MM_dd_HH-mm-ss") + ".txt";
 								File.Copy(CurrentFileName,NewFileName);
 								System.Threading.Thread.Sleep(600);
 
@@ -806,10 +806,10 @@ namespace BarcodeReader
 								MessageBox.Show(MainFunction.GetTranslate("Upload document successfully. Document ") + myFile.Name.Replace(".wd", ""), MainFunction.GetTranslate("Message"), MessageBoxButtons.OK, MessageBoxIcon.Information , MessageBoxDefaultButton.Button1);
 
 								//Move to BackUp
-								string BackUpFolder = MainFunction.GetApplicationPath() + "\\BackUp";
+								string BackUpFolder = MainFunction.GetApplicationPath() + "BackUp";
 								if(!Directory.Exists(BackUpFolder)) 
 									Directory.CreateDirectory(BackUpFolder);
-								File.Copy(myFile.FullName, BackUpFolder + "\\" + myFile.Name);
+								File.Copy(myFile.FullName, BackUpFolder + Path.DirectorySeparatorChar + myFile.Name);
 
 								//Delete File After complete
 								File.Delete(myFile.FullName);
