@@ -154,6 +154,7 @@ namespace BarcodeReader
             MaxPosition = (fileSizeByte + 4) / (fileRowSize + 4);
 
             FindPosition = MaxPosition / 2;
+            if (FindPosition == MinPosition) { fs.Close(); return null; } // no rows after the header row
             while (true)
             {
                 // Начало строки

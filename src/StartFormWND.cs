@@ -700,9 +700,9 @@ namespace BarcodeReader
 					int Long = 1200;
 					while(ResultFileText.Length > 0)
 					{
-						if(ResultFileText.Length < Long)
+						if(ResultFileText.Length <= Long)
 						{
-							HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://" + IpAdress + "/Warehouse_ExternalDeviceWorker.Start/inv.xml?note=" + Note + "&key=" + GiudThisSession.ToString() + "&inv=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(ResultFileText)));
+							HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://" + IpAdress + "/Warehouse_ExternalDeviceWorker.Start/inv.xml?note=" + Uri.EscapeDataString(Note) + "&key=" + GiudThisSession.ToString() + "&inv=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(ResultFileText))));
 							HttpWebResponse WebResp = (HttpWebResponse)www.GetResponse();
 							StreamReader objStreamReader = new StreamReader(WebResp.GetResponseStream());
 							String strOutput = objStreamReader.ReadToEnd();
@@ -739,7 +739,7 @@ namespace BarcodeReader
 						}
 						else
 						{
-							HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://" + IpAdress + "/Warehouse_ExternalDeviceWorker.Start/inv.xml?note=" + Note + "&key=" + GiudThisSession.ToString() + "&inv=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(ResultFileText.Substring(0, Long))));
+							HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://" + IpAdress + "/Warehouse_ExternalDeviceWorker.Start/inv.xml?note=" + Uri.EscapeDataString(Note) + "&key=" + GiudThisSession.ToString() + "&inv=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(ResultFileText.Substring(0, Long)))));
 							HttpWebResponse WebResp = (HttpWebResponse)www.GetResponse();
 							StreamReader objStreamReader = new StreamReader(WebResp.GetResponseStream());
 							String strOutput = objStreamReader.ReadToEnd();
@@ -749,6 +749,11 @@ namespace BarcodeReader
 							if(strOutput == "ok") 
 							{
 								ResultFileText = ResultFileText.Remove(0, Long);
+							}
+							else
+							{
+								MessageBox.Show(strOutput, MainFunction.GetTranslate("Message inventory"), MessageBoxButtons.OK, MessageBoxIcon.Warning , MessageBoxDefaultButton.Button1);
+								break;
 							}
 						}
 
@@ -773,7 +778,7 @@ namespace BarcodeReader
 							{
 								if(DataFile.Length < length2)
 								{
-									HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://" + IpAdress + "/Warehouse_ExternalDeviceWorker.Start/wd.xml?note=" + Note + "&key=" + GiudThisSession.ToString() + "&wd=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(DataFile)));
+									HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://" + IpAdress + "/Warehouse_ExternalDeviceWorker.Start/wd.xml?note=" + Uri.EscapeDataString(Note) + "&key=" + GiudThisSession.ToString() + "&wd=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(DataFile))));
 									HttpWebResponse WebResp = (HttpWebResponse)www.GetResponse();
 									StreamReader objStreamReader = new StreamReader(WebResp.GetResponseStream());
 									result = objStreamReader.ReadToEnd();
@@ -783,10 +788,11 @@ namespace BarcodeReader
 									{
 										DataFile = "";
 									}
+									else break;
 								}
 								else
 								{
-									HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://" + IpAdress + "/Warehouse_ExternalDeviceWorker.Start/wd.xml?note=" + Note + "&key=" + GiudThisSession.ToString() + "&wd=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(DataFile.Substring(0, length2))));
+									HttpWebRequest www = (HttpWebRequest)WebRequest.Create("http://" + IpAdress + "/Warehouse_ExternalDeviceWorker.Start/wd.xml?note=" + Uri.EscapeDataString(Note) + "&key=" + GiudThisSession.ToString() + "&wd=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(DataFile.Substring(0, length2)))));
 									HttpWebResponse WebResp = (HttpWebResponse)www.GetResponse();
 									StreamReader objStreamReader = new StreamReader(WebResp.GetResponseStream());
 									result = objStreamReader.ReadToEnd();
@@ -797,6 +803,7 @@ namespace BarcodeReader
 									{
 										DataFile = DataFile.Remove(0, length2);
 									}
+									else break;
 								}
 							}
 

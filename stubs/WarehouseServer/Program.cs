@@ -56,7 +56,9 @@ namespace WarehouseServer
                 HttpListenerContext context;
                 try { context = Listener.GetContext(); }
                 catch (Exception) { return; } // stopped
-                byte[] answer = Answer(context.Request.RawUrl);
+                byte[] answer;
+                try { answer = Answer(context.Request.RawUrl); }
+                catch (FormatException e) { answer = Encoding.UTF8.GetBytes(e.Message); } // a piece that isn't base64
                 if (answer == null)
                     context.Response.StatusCode = 404;
                 else
@@ -70,12 +72,12 @@ namespace WarehouseServer
             string[] parts = rawUrl.Split(new[] { '?' }, 2);
             if (!parts[0].StartsWith(Root)) return null;
             string call = parts[0].Substring(Root.Length);
-            // the raw query: a '+' in base64 stays a '+'
+            // decoded as a web server decodes a query: '+' is a space, "%2B" a '+'
             var query = new Dictionary<string, string>();
             foreach (string pair in parts.Length > 1 ? parts[1].Split('&') : new string[0])
             {
                 int i = pair.IndexOf('=');
-                if (i > 0) query[pair.Substring(0, i)] = Uri.UnescapeDataString(pair.Substring(i + 1));
+                if (i > 0) query[pair.Substring(0, i)] = Uri.UnescapeDataString(pair.Substring(i + 1).Replace('+', ' '));
             }
 
             if (call == "connection.xml") return Encoding.UTF8.GetBytes("ok");

@@ -3,6 +3,8 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using BarcodeReader;
 using Xunit;
@@ -92,7 +94,51 @@ namespace BarcodeReader.Tests
 
             app.Click("button1");
             Assert.Equal(Folder + "Result.txt file does not exist", app.Answer());
+
+            // last pieces of exactly 1200 (inventory) and 1000 (document) characters, end mark included
+            string exact = string.Concat(Enumerable.Range(65, 57).Select(i => "01;4750000000011;" + i + "|"));
+            string document = "WB-2;;;;;;;2026-12-11 10:00\r\n" + string.Concat(Enumerable.Range(10, 28).Concat(Enumerable.Range(100, 3)).Select(i => "P-1001;4750000000011;" + i + ";0.89\r\n"));
+            Assert.Equal(1200 - 38, exact.Length);
+            Assert.Equal(1000 - 38, document.Length);
+            File.WriteAllText(Folder + "Result.txt", exact);
+            File.WriteAllText(Folder + "Data/WB-2.wd", document);
+            Thread.Sleep(1000); // the backup of Result.txt is named by the second
+            app.Click("button1");
+            Assert.Equal("Upload data complete successfully", app.Answer());
+            Assert.Equal("Delete Result.txt file ?", app.Answer());
+            app.Click("button1");
+            Assert.Equal("Upload document successfully. Document WB-2", app.Answer());
+            Assert.Contains(exact, Directory.GetFiles(ServerFolder).Select(File.ReadAllText));
+            Assert.Contains(document, Directory.GetFiles(ServerFolder).Select(File.ReadAllText));
             app.Close();
+        }
+
+        [Fact]
+        public void UploadStopsAndKeepsTheFilesWhenTheServerRefusesThem()
+        {
+            ScannerApp.Settings(Address);
+            Server.Stop();
+            File.WriteAllText(Folder + "Result.txt", string.Concat(Enumerable.Repeat("01;4750000000011;3|", 70)));
+            Directory.CreateDirectory(Folder + "Data");
+            File.WriteAllText(Folder + "Data/WB-1.wd", "WB-1;;;;;;;2026-12-11 10:00\r\nP-1001;4750000000011;3;0.89\r\n");
+            File.WriteAllText(Folder + "Data/WB-2.wd", "WB-2;;;;;;;2026-12-11 10:00\r\n" + string.Concat(Enumerable.Repeat("P-1001;4750000000011;3;0.89\r\n", 40)));
+            using (var refusing = new HttpListener())
+            {
+                refusing.Prefixes.Add("http://" + Address + "/");
+                refusing.Start();
+                new Thread(() =>
+                {
+                    try { while (true) using (HttpListenerResponse response = refusing.GetContext().Response) response.OutputStream.Write(Encoding.UTF8.GetBytes("Database is busy"), 0, 16); }
+                    catch (Exception) { } // closed
+                }) { IsBackground = true }.Start();
+
+                var app = new ScannerApp();
+                app.Click("button1");
+                Assert.Equal("Database is busy", app.Answer());
+                app.Close();
+            }
+            Assert.True(File.Exists(Folder + "Result.txt"));
+            Assert.Equal(2, Directory.GetFiles(Folder + "Data").Length);
         }
 
         [Fact]
@@ -115,6 +161,10 @@ namespace BarcodeReader.Tests
             Assert.Equal("Сыр голландский", find("4750000000059")["productname"]);
             Assert.Null(find("4750000000036"));
             Assert.Null(find("12x"));
+
+            // a department that has no products: the header row alone
+            new WebClient().DownloadFile("http://" + Address + "/Warehouse_ExternalDeviceWorker.Start/products.xml?dep=" + Guid.NewGuid(), Folder + "produts.txt");
+            Assert.Null(find("4750000000011"));
         }
     }
 }
