@@ -5,6 +5,7 @@
 // Usage: mono WarehouseServer.exe PORT
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -57,7 +58,7 @@ namespace WarehouseServer
                 try { context = Listener.GetContext(); }
                 catch (Exception) { return; } // stopped
                 byte[] answer;
-                try { answer = Answer(context.Request.RawUrl); }
+                try { answer = Answer(context.Request.Url.AbsolutePath, context.Request.QueryString); }
                 catch (FormatException e) { answer = Encoding.UTF8.GetBytes(e.Message); } // a piece that isn't base64
                 if (answer == null)
                     context.Response.StatusCode = 404;
@@ -67,25 +68,18 @@ namespace WarehouseServer
             }
         }
 
-        byte[] Answer(string rawUrl)
+        // the query as a web server decodes it: '+' is a space, "%2B" a '+'
+        byte[] Answer(string path, NameValueCollection query)
         {
-            string[] parts = rawUrl.Split(new[] { '?' }, 2);
-            if (!parts[0].StartsWith(Root)) return null;
-            string call = parts[0].Substring(Root.Length);
-            // decoded as a web server decodes a query: '+' is a space, "%2B" a '+'
-            var query = new Dictionary<string, string>();
-            foreach (string pair in parts.Length > 1 ? parts[1].Split('&') : new string[0])
-            {
-                int i = pair.IndexOf('=');
-                if (i > 0) query[pair.Substring(0, i)] = Uri.UnescapeDataString(pair.Substring(i + 1).Replace('+', ' '));
-            }
+            if (!path.StartsWith(Root)) return null;
+            string call = path.Substring(Root.Length);
 
             if (call == "connection.xml") return Encoding.UTF8.GetBytes("ok");
             if (Tables.ContainsKey(call))
                 return Encoding.UTF8.GetBytes(new XElement("data", Data.Elements(Tables[call])).ToString());
-            if (call == "products.xml" && query.ContainsKey("dep")) return Products(query["dep"]);
-            if (call == "inv.xml" && query.ContainsKey("inv") && query.ContainsKey("key")) return Upload("inv", query["key"], query["inv"]);
-            if (call == "wd.xml" && query.ContainsKey("wd") && query.ContainsKey("key")) return Upload("wd", query["key"], query["wd"]);
+            if (call == "products.xml" && query["dep"] != null) return Products(query["dep"]);
+            if (call == "inv.xml" && query["inv"] != null && query["key"] != null) return Upload("inv", query["key"], query["inv"]);
+            if (call == "wd.xml" && query["wd"] != null && query["key"] != null) return Upload("wd", query["key"], query["wd"]);
             return null;
         }
 
