@@ -162,7 +162,6 @@ namespace BarcodeReader
                 byte[] fileByteBuffer = new byte[fileRowSize + 60];
                 fs.Read(fileByteBuffer, 0, fileRowSize + 60);
                 RowFileString = Encoding.Unicode.GetString(fileByteBuffer, 0, fileByteBuffer.Length);
-                int indfch = RowFileString.IndexOf("\r\n");
                 RowFileString = RowFileString.Substring(RowFileString.IndexOf("\r\n") + 2, ClassRowSize);
 
                 BarcodeFile = RowFileString.Substring(50, 20).Trim();
@@ -346,7 +345,6 @@ namespace BarcodeReader
                 DataRow Newrow = table.NewRow();
                 Newrow["keyname"] = KeyName; Newrow["Value"] = Value;
                 table.Rows.Add(Newrow);
-                string d = set.GetXml();
                 MainFunction.StringToFile(set.GetXml(), MainFunction.GetFileUserSettings());
             }
         }
