@@ -126,9 +126,10 @@ namespace BarcodeReader.Tests
             {
                 refusing.Prefixes.Add("http://" + Address + "/");
                 refusing.Start();
+                byte[] busy = Encoding.UTF8.GetBytes("Database is busy");
                 new Thread(() =>
                 {
-                    try { while (true) using (HttpListenerResponse response = refusing.GetContext().Response) response.OutputStream.Write(Encoding.UTF8.GetBytes("Database is busy"), 0, 16); }
+                    try { while (true) using (HttpListenerResponse response = refusing.GetContext().Response) response.OutputStream.Write(busy, 0, busy.Length); }
                     catch (Exception) { } // closed
                 }) { IsBackground = true }.Start();
 
